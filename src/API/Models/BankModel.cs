@@ -14,4 +14,7 @@ namespace EsalesServiceAPI.Model
         public string accno { get; set; }
         public string ifsc { get; set; }
     }
+    public class Ifsc
+    {
+    }
 }

@@ -74,4 +74,7 @@ namespace EsalesServiceAPI.Model
         public string gst_id { get; set; }
         public string pan_id { get; set; }
     }
+    public class Address
+    {
+    }
 }
