@@ -1,16 +1,50 @@
+extern alias VerificationApi;
+
 using System.Net.Http.Json;
+using System.Text.Json;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
 
 namespace EsalesServiceAPI.Tests
 {
-    public class DocumentVerifyTests : IClassFixture<WebApplicationFactory<Program>>
+    // The API as Program builds it, pointed at the verification stand-in started on a free loopback port
+    public class ServiceFixture : IDisposable
+    {
+        private readonly WebApplicationFactory<VerificationApi::Program> verification = new();
+        private readonly WebApplicationFactory<Program> api;
+        public readonly HttpClient client;
+
+        public ServiceFixture()
+        {
+            verification.UseKestrel(0);
+            verification.StartServer();
+            string baseurl = verification.ClientOptions.BaseAddress.ToString().TrimEnd('/');
+            api = new WebApplicationFactory<Program>()
+                .WithWebHostBuilder(builder => builder.UseSetting("AppSettings:baseurl", baseurl));
+            client = api.CreateClient();
+        }
+
+        public void Dispose()
+        {
+            api.Dispose();
+            verification.Dispose();
+        }
+    }
+
+    public class DocumentVerifyTests : IClassFixture<ServiceFixture>
     {
         private readonly HttpClient client;
 
-        public DocumentVerifyTests(WebApplicationFactory<Program> factory)
+        public DocumentVerifyTests(ServiceFixture fixture)
         {
-            client = factory.CreateClient();
+            client = fixture.client;
+        }
+
+        private async Task<JsonElement> ValidateBank(string accno, string ifsc)
+        {
+            var response = await client.PostAsJsonAsync("/api/v1/ValidateBank", new { accno, ifsc });
+            return await response.Content.ReadFromJsonAsync<JsonElement>();
         }
 
         [Fact]
@@ -27,11 +61,27 @@ namespace EsalesServiceAPI.Tests
         [InlineData("50100012345678", "", "IFSC Code is Mandatory")]
         public async Task ValidateBankNeedsAccountAndIfsc(string accno, string ifsc, string message)
         {
-            var response = await client.PostAsJsonAsync("/api/v1/ValidateBank", new { accno, ifsc });
-            var body = await response.Content.ReadFromJsonAsync<Dictionary<string, object>>();
+            var body = await ValidateBank(accno, ifsc);
 
-            Assert.Equal("Error", body!["status"].ToString());
-            Assert.Equal(message, body["message"].ToString());
+            Assert.Equal("Error", body.GetProperty("status").GetString());
+            Assert.Equal(message, body.GetProperty("message").GetString());
+        }
+
+        [Fact]
+        public async Task ValidateBankVerifiesListedAccount()
+        {
+            var body = await ValidateBank("50100012345678", "HDFC0000001");
+
+            Assert.Equal("Bank details verified successfully", body.GetProperty("message").GetString());
+            Assert.Equal("RAMESH KUMAR", body.GetProperty("data").GetProperty("name").GetString());
+        }
+
+        [Fact]
+        public async Task ValidateBankRefusesUnlistedAccount()
+        {
+            var body = await ValidateBank("50100012345678", "SBIN0000456");
+
+            Assert.Equal("Invalid Bank details", body.GetProperty("message").GetString());
         }
     }
 }
