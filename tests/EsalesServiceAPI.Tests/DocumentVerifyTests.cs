@@ -47,6 +47,15 @@ namespace EsalesServiceAPI.Tests
             return await response.Content.ReadFromJsonAsync<JsonElement>();
         }
 
+        private async Task<JsonElement> GSTPANVerify(string gstText, string panText)
+        {
+            using var form = new MultipartFormDataContent();
+            form.Add(new StringContent(gstText), "gstfile", "gst.txt");
+            form.Add(new StringContent(panText), "panfile", "pan.txt");
+            var response = await client.PostAsync("/api/v1/GSTPANVerify", form);
+            return await response.Content.ReadFromJsonAsync<JsonElement>();
+        }
+
         [Fact]
         public async Task SwaggerListsBothRoutes()
         {
@@ -82,6 +91,35 @@ namespace EsalesServiceAPI.Tests
             var body = await ValidateBank("50100012345678", "SBIN0000456");
 
             Assert.Equal("Invalid Bank details", body.GetProperty("message").GetString());
+        }
+
+        [Fact]
+        public async Task GSTPANVerifyMatchesCertificateAndCard()
+        {
+            var body = await GSTPANVerify("GSTIN: 29ABCDE1234F1Z5", "Permanent Account Number ABCDE1234F");
+
+            Assert.Equal("GST and PAN verified successfully", body.GetProperty("message").GetString());
+            var data = body.GetProperty("data");
+            Assert.Equal("29ABCDE1234F1Z5", data.GetProperty("gst_detail").GetProperty("gstin").GetString());
+            Assert.Equal("ABCDE1234F", data.GetProperty("gst_detail").GetProperty("pan").GetString());
+            Assert.Equal("ABCDE1234F", data.GetProperty("pan_detail").GetProperty("pan").GetString());
+        }
+
+        [Fact]
+        public async Task GSTPANVerifyReportsOtherPan()
+        {
+            var body = await GSTPANVerify("GSTIN: 29ABCDE1234F1Z5", "Permanent Account Number XYZAB9876C");
+
+            Assert.Equal("GST and PAN are not matching", body.GetProperty("message").GetString());
+            Assert.Equal("Error", body.GetProperty("status").GetString());
+        }
+
+        [Fact]
+        public async Task GSTPANVerifyRefusesCertificateWithoutGstin()
+        {
+            var body = await GSTPANVerify("no number here", "Permanent Account Number ABCDE1234F");
+
+            Assert.Equal("GSTIN image is invalid!", body.GetProperty("message").GetString());
         }
     }
 }
