@@ -54,12 +54,12 @@ namespace EsalesServiceAPI.Controllers
                 if (panJSONResult == null || panJSONResult["_id"] == null)
                     return Json(utilitity.setReponse(Constant.API_Error, Constant.emptyRes, "Invalid PAN Image"));
 
-                string panAPI = "/api/v1/public/xtract/gst";
-                string gstverifyAPI = "/api/v1/public/xtract/pan";
-                string XTRACT_GSTPAN_API = "/api/v1/public/corpx/gstin";
+                string gstAPI = "/api/v1/public/xtract/gst";
+                string panAPI = "/api/v1/public/xtract/pan";
+                string gstverifyAPI = "/api/v1/public/corpx/gstin";
                 string panAPIExtractRes = string.Empty;
 
-                string extractgstAPI = baseURL + panAPI;
+                string extractgstAPI = baseURL + gstAPI;
 
                 var gstReq = new { image = jSONResult["_id"].ToString() };
                 var gstDetails = APIHandlerCall(authToken, extractgstAPI, gstReq);
@@ -67,7 +67,7 @@ namespace EsalesServiceAPI.Controllers
                 gSTnPAN.pan_img_id = panJSONResult["_id"].ToString();
 
                 var extractpanReq = new { image = gSTnPAN.pan_img_id };
-                panAPIExtractRes = APIHandlerCall(authToken, baseURL + gstverifyAPI, extractpanReq);
+                panAPIExtractRes = APIHandlerCall(authToken, baseURL + panAPI, extractpanReq);
 
                 if (panAPIExtractRes == null && gstDetails == null)
                     return Json(utilitity.setReponse(Constant.API_Error, Constant.emptyRes, "GSTIN & PAN images are invalid!"));
@@ -78,7 +78,7 @@ namespace EsalesServiceAPI.Controllers
                 if (panAPIExtractRes == null)
                     return Json(utilitity.setReponse(Constant.API_Error, Constant.emptyRes, "PAN image is invalid!"));
 
-                return GSTPANVerify(gSTnPAN, authToken, baseURL, gstverifyAPI, XTRACT_GSTPAN_API, panAPIExtractRes, gstDetails);
+                return GSTPANVerify(gSTnPAN, authToken, baseURL, panAPI, gstverifyAPI, panAPIExtractRes, gstDetails);
 
 
             }
@@ -134,18 +134,18 @@ namespace EsalesServiceAPI.Controllers
             {
                 string authToken = Configuration.GetSection("AppSettings")["authKey"];
                 string baseURL = Configuration.GetSection("AppSettings")["baseurl"];
-                string panAPI = "/api/v1/public/xtract/gst";
-                string gstverifyAPI = "/api/v1/public/xtract/pan";
-                string XTRACT_GSTPAN_API = "/api/v1/public/corpx/gstin";
+                string gstAPI = "/api/v1/public/xtract/gst";
+                string panAPI = "/api/v1/public/xtract/pan";
+                string gstverifyAPI = "/api/v1/public/corpx/gstin";
 
                 string panAPIExtractRes = string.Empty;
-                string extractpanAPI = baseURL + panAPI;
+                string extractgstAPI = baseURL + gstAPI;
 
                 var gstReq = new { image = _gSTnPAN.gst_img_id };
-                var gstDetails = APIHandlerCall(authToken, extractpanAPI, gstReq);
+                var gstDetails = APIHandlerCall(authToken, extractgstAPI, gstReq);
 
-                return GSTPANVerify(_gSTnPAN, authToken, baseURL, gstverifyAPI,
-                    XTRACT_GSTPAN_API, panAPIExtractRes, gstDetails);
+                return GSTPANVerify(_gSTnPAN, authToken, baseURL, panAPI,
+                    gstverifyAPI, panAPIExtractRes, gstDetails);
 
 
             }
@@ -301,14 +301,14 @@ namespace EsalesServiceAPI.Controllers
             }
         }
 
-        private string APIHandlerCall(string authToken, string gstAPI, object requestBody)
+        private string APIHandlerCall(string authToken, string Url, object requestBody)
         {
             //RestSharp
             if (requestBody != null)
             {
                 try
                 {
-                    var client = new RestClient(gstAPI);
+                    var client = new RestClient(Url);
 
                     var request = new RestRequest();
                     request.AddJsonBody(requestBody, "application/json");
