@@ -44,11 +44,11 @@ namespace EsalesServiceAPI.Controllers
             try
             {
 
-                var jSONResult = await CallImageUploadAPI(gstfile, httpClient, authToken, Url);
+                var gstJSONResult = await CallImageUploadAPI(gstfile, httpClient, authToken, Url);
                 var panJSONResult = await CallImageUploadAPI(panfile, httpClient, authToken, Url);
                 GSTnPAN gSTnPAN = new GSTnPAN();
 
-                if (jSONResult == null || jSONResult["_id"] == null)
+                if (gstJSONResult == null || gstJSONResult["_id"] == null)
                     return Json(utilitity.setReponse(Constant.API_Error, Constant.emptyRes, "Invalid GST Image"));
 
                 if (panJSONResult == null || panJSONResult["_id"] == null)
@@ -61,9 +61,9 @@ namespace EsalesServiceAPI.Controllers
 
                 string extractgstAPI = baseURL + gstAPI;
 
-                var gstReq = new { image = jSONResult["_id"].ToString() };
+                var gstReq = new { image = gstJSONResult["_id"].ToString() };
                 var gstDetails = APIHandlerCall(authToken, extractgstAPI, gstReq);
-                gSTnPAN.gst_img_id = jSONResult["_id"].ToString();
+                gSTnPAN.gst_img_id = gstJSONResult["_id"].ToString();
                 gSTnPAN.pan_img_id = panJSONResult["_id"].ToString();
 
                 var extractpanReq = new { image = gSTnPAN.pan_img_id };
@@ -89,22 +89,19 @@ namespace EsalesServiceAPI.Controllers
             }
         }
 
-        private async Task<JObject> CallImageUploadAPI(IFormFile gstfile, HttpClient httpClient, string authToken, string Url)
+        private async Task<JObject> CallImageUploadAPI(IFormFile file, HttpClient httpClient, string authToken, string Url)
         {
             try
             {
                 using (var multipartFormContent = new MultipartFormDataContent())
                 {
                     var memoryStream = new MemoryStream();
-                    gstfile.CopyTo(memoryStream);
+                    file.CopyTo(memoryStream);
                     byte[] FileBytes = memoryStream.ToArray();
-                    string base64String = Convert.ToBase64String(FileBytes);
 
-                    Stream mem = new MemoryStream(FileBytes);
-
-                    var fileStreamContent = new ByteArrayContent(FileBytes);
-                    fileStreamContent.Headers.ContentType = new MediaTypeHeaderValue("image/png");
-                    multipartFormContent.Add(fileStreamContent, name: "file", fileName: gstfile.FileName);
+                    var fileContent = new ByteArrayContent(FileBytes);
+                    fileContent.Headers.ContentType = new MediaTypeHeaderValue("image/png");
+                    multipartFormContent.Add(fileContent, name: "file", fileName: file.FileName);
 
                     var request = new HttpRequestMessage(HttpMethod.Post, Url);
                     request.Headers.Add("Authorization", "Basic " + authToken);
@@ -114,8 +111,7 @@ namespace EsalesServiceAPI.Controllers
                     response.EnsureSuccessStatusCode();
                     var responseAsString = await response.Content.ReadAsStringAsync();
 
-                    var obj = JObject.Parse(responseAsString);
-                    return obj;
+                    return JObject.Parse(responseAsString);
                 }
             }
             catch (Exception ex)
@@ -127,7 +123,6 @@ namespace EsalesServiceAPI.Controllers
         [HttpPost]
         public JsonResult GSTPANVerify_Old([FromBody] GSTnPAN _gSTnPAN)
         {
-            string gstText = string.Empty;
             Utilitity utilitity = new Utilitity();
 
             try
@@ -194,7 +189,7 @@ namespace EsalesServiceAPI.Controllers
                         }
 
 
-                        GSTDetails gSTDetails = serializer.Deserialize<GSTDetails>(gstAPIExtractRes); ;
+                        GSTDetails gSTDetails = serializer.Deserialize<GSTDetails>(gstAPIExtractRes);
 
                         if (gSTDetails != null)
                         {
@@ -316,8 +311,7 @@ namespace EsalesServiceAPI.Controllers
                     request.AddHeader("Content-Type", "application/json");
 
                     var response = client.Post(request);
-                    string gstText = response.Content;
-                    return gstText;
+                    return response.Content;
                 }
                 catch (Exception ex)
                 {
